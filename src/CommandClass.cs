@@ -1808,10 +1808,10 @@ namespace Config
             public CommandDataUartPayload payload;
         }  
 		
-        public static CommandControlUartPayload getDataUart(int mode, string ip, string id, string token)
+        public static CommandDataUartPayload getDataUart(int mode, string ip, string id, string token)
         {
             Command cmd = new Command();
-            cmd.command = "get control-uart";
+            cmd.command = "get data-uart";
             cmd.id = id;
             cmd.token = token;
             string str = Newtonsoft.Json.JsonConvert.SerializeObject(cmd);
@@ -1828,7 +1828,7 @@ namespace Config
 
             if (str1 != null)
             {
-                CommandGetControlUartAck ack = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandGetControlUartAck>(str1);
+                CommandGetDataUartAck ack = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandGetDataUartAck>(str1);
                 if (ack != null)
                 {
                     if (ack.result == 200)
@@ -1849,7 +1849,7 @@ namespace Config
         public static int postDataUart(int mode, string ip, string id, string token, CommandDataUartPayload payload)
         {
             CommandPostDataUart cmd = new CommandPostDataUart();
-            cmd.command = "post control-uart";
+            cmd.command = "post data-uart";
             cmd.id = id;
             cmd.token = token;
             cmd.payload = payload;
