@@ -48,6 +48,7 @@ namespace Config
             if (multicast_udp != null)  
             {  
                 multicast_udp.DropMulticastGroup(IPAddress.Parse(MULTICAST_ADDRESS));  
+                multicast_udp.Close();
                 multicast_udp = null; 
             }  
         }
@@ -59,7 +60,7 @@ namespace Config
             if (mode == PROTOCAL_UNICAST)
             {
                 IPEndPoint ep;
-                UdpClient udp = new UdpClient();
+                using UdpClient udp = new UdpClient();
                 ep = new IPEndPoint(IPAddress.Parse(devip), DEVICE_CFG_PORT);
                 udp.Send(sbuf, sbuf.Length, ep);
                 udp.Client.ReceiveTimeout = 2000;
@@ -460,6 +461,7 @@ namespace Config
 		
         public static int postServer(int mode, string ip, string id, string token, CommandServerPayload payload)
         {
+            payload = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandServerPayload>(Newtonsoft.Json.JsonConvert.SerializeObject(payload));
             byte[] byteSU = System.Text.Encoding.Default.GetBytes(payload.server_username);
             payload.server_username = Convert.ToBase64String(byteSU);
             byte[] byteSP = System.Text.Encoding.Default.GetBytes(payload.server_password);
@@ -756,6 +758,7 @@ namespace Config
 		
         public static int postSipAccount(int mode, string ip, string id, string token, CommandSipAccountPayload payload)
         {
+            payload = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandSipAccountPayload>(Newtonsoft.Json.JsonConvert.SerializeObject(payload));
             byte[] byteA = System.Text.Encoding.Default.GetBytes(payload.account);
             payload.account = Convert.ToBase64String(byteA);
             byte[] byteP = System.Text.Encoding.Default.GetBytes(payload.password);
@@ -1469,6 +1472,7 @@ namespace Config
 		
         public static bool setMaintain(int mode, string ip, string id, string token, CommandMaintainPayload payload)
         {
+            payload = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandMaintainPayload>(Newtonsoft.Json.JsonConvert.SerializeObject(payload));
             byte[] byteUN = System.Text.Encoding.Default.GetBytes(payload.username);
             payload.username = Convert.ToBase64String(byteUN);
             byte[] bytePW = System.Text.Encoding.Default.GetBytes(payload.password);
