@@ -282,10 +282,10 @@ namespace Config
             Marshal.FreeHGlobal(pcmd);
             if (str1 != null)
             {
-                CommandLogoutAck loginAck = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandLogoutAck>(str1);
-                if (loginAck != null)
+                CommandLogoutAck ack = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandLogoutAck>(str1);
+                if (ack != null)
                 {
-                    if (loginAck.result == 200)
+                    if (ack.result == 200)
                         return true;
                 }
             }
@@ -1268,10 +1268,10 @@ namespace Config
             Marshal.FreeHGlobal(pcmd);
             if (str1 != null)
             {
-                CommandParamResetAck loginAck = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandParamResetAck>(str1);
-                if (loginAck != null)
+                CommandParamResetAck ack = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandParamResetAck>(str1);
+                if (ack != null)
                 {
-                    if (loginAck.result == 200)
+                    if (ack.result == 200)
                         return true;
                 }
             }
@@ -1311,10 +1311,10 @@ namespace Config
             Marshal.FreeHGlobal(pcmd);
             if (str1 != null)
             {
-                CommandParamRestoreAck loginAck = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandParamRestoreAck>(str1);
-                if (loginAck != null)
+                CommandParamRestoreAck ack = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandParamRestoreAck>(str1);
+                if (ack != null)
                 {
-                    if (loginAck.result == 200)
+                    if (ack.result == 200)
                         return true;
                 }
             }
@@ -1355,10 +1355,10 @@ namespace Config
             Marshal.FreeHGlobal(pcmd);
             if (str1 != null)
             {
-                CommandParamDefaultAck loginAck = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandParamDefaultAck>(str1);
-                if (loginAck != null)
+                CommandParamDefaultAck ack = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandParamDefaultAck>(str1);
+                if (ack != null)
                 {
-                    if (loginAck.result == 200)
+                    if (ack.result == 200)
                         return true;
                 }
             }
@@ -1385,10 +1385,10 @@ namespace Config
             Marshal.FreeHGlobal(pcmd);
             if (str1 != null)
             {
-                CommandParamDefaultAck loginAck = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandParamDefaultAck>(str1);
-                if (loginAck != null)
+                CommandParamDefaultAck ack = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandParamDefaultAck>(str1);
+                if (ack != null)
                 {
-                        return loginAck.result;
+                        return ack.result;
                 }
             }
 
@@ -1434,11 +1434,11 @@ namespace Config
             Marshal.FreeHGlobal(pcmd);
             if (str1 != null)
             {
-                CommandTestAck loginAck = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandTestAck>(str1);
-                if (loginAck != null)
+                CommandTestAck ack = Newtonsoft.Json.JsonConvert.DeserializeObject<CommandTestAck>(str1);
+                if (ack != null)
                 {
-                    if (loginAck.result == 200)
-                        return loginAck.payload.echo;
+                    if (ack.result == 200)
+                        return ack.payload.echo;
                 }
             }
 
