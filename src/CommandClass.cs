@@ -88,7 +88,7 @@ namespace Config
                 byte[] ret = null;
                 try
                 {
-                    IPEndPoint ep = new IPEndPoint(0, 0);
+                    IPEndPoint ep = new IPEndPoint(IPAddress.Any, 0);
                     multicast_udp.Client.ReceiveTimeout = 2000;
                     ret = multicast_udp.Receive(ref ep);
                 }
@@ -140,7 +140,7 @@ namespace Config
 		public static CommandScanAck scan_unicast(string ip)
         {
             IntPtr pIp = Marshal.StringToHGlobalAnsi(ip);
-            IntPtr pdata = _scan(pIp, new IntPtr(0), 1000); 
+            IntPtr pdata = _scan(pIp, IntPtr.Zero, 1000); 
             Marshal.FreeHGlobal(pIp);
             string data = Marshal.PtrToStringAnsi(pdata);
             if (data != null)
@@ -158,12 +158,12 @@ namespace Config
             if (id != null)
             {
                 IntPtr pid = Marshal.StringToHGlobalAnsi(id);
-                pdata = _scan(new IntPtr(0), pid, 1000); 
+                pdata = _scan(IntPtr.Zero, pid, 1000); 
                 Marshal.FreeHGlobal(pid);
             }
             else
             {
-                pdata = _scan(new IntPtr(0), new IntPtr(0), 1000); 
+                pdata = _scan(IntPtr.Zero, IntPtr.Zero, 1000); 
             }
             string data = Marshal.PtrToStringAnsi(pdata);
             if (data != null)
